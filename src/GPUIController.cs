@@ -90,7 +90,19 @@ public class GPUIController : MonoBehaviour
 	// Update is called once per frame
 	void Update ()
 	{
-
+		// The timer and the fuel bar run in game time.
+		if (timerStart) {
+			numOfSecs -= Time.deltaTime;
+			if (numOfSecs <= 0f) {
+				numOfSecs = 0f;
+				timerStart = false;
+				LevelDelegates.Instance.TimerOver ("time");
+			}
+			ManageTimerBar ((int)numOfSecs / 60 + ":" + ((int)numOfSecs % 60).ToString ("00"));
+		}
+		if (fuelStart) {
+			ManageFuelBar ();
+		}
 	}
 
 	public void ShowObjectiveDialog (string levelText)
@@ -240,42 +252,66 @@ public class GPUIController : MonoBehaviour
 
 	public void showDangerBar ()
 	{
+		dangerBar_Deactive.SetActive (true);
 	}
 
+	// true while the other car is inside the danger zone.
 	public void initDangerBar (bool flag)
 	{
+		dangerStart = flag;
+		dangerBar_Active.SetActive (flag);
+		dangerImageScreen.SetActive (flag);
+		dangerBar_Deactive.SetActive (!flag);
 	}
 
 	public void showTimerBar (float numSec)
 	{
+		numOfSecs = numSec;
+		timer.SetActive (true);
 	}
 
 	public void initTimer ()
 	{
+		timerStart = true;
 	}
 
 	void ManageTimerBar (string timerStr)
 	{
+		timer.GetComponent<Text> ().text = timerStr;
 	}
 
+	// numSec seconds of driving empty a full fuel bar.
 	public void showFuelBar (float numSec)
 	{
+		numSecDeal = numSec;
+		fuelBar.SetActive (true);
 	}
 
 	public void initFuelBar ()
 	{
+		fuelBar.GetComponent<Image> ().fillAmount = 1f;
+		fuelStart = true;
 	}
 
 	void ManageFuelBar ()
 	{
+		fuelBar.GetComponent<Image> ().fillAmount -= Time.deltaTime / numSecDeal;
+		if (fuelBar.GetComponent<Image> ().fillAmount <= 0f) {
+			fuelStart = false;
+			LevelDelegates.Instance.TimerOver ("fuel");
+		}
 	}
 
 	public void ShowCoinBar ()
 	{
+		coinBar.SetActive (true);
+		coinBar.GetComponent<Text> ().text = PlayerPrefs.GetInt ("Coins", 0).ToString ();
 	}
 
 	public void ManageCoinBar (int val)
 	{
+		PlayerPrefs.SetInt ("Coins", PlayerPrefs.GetInt ("Coins", 0) + val);
+		ShowCoinBar ();
 	}
 
 	public void showDamageBar ()
@@ -376,16 +412,27 @@ public class GPUIController : MonoBehaviour
 	public void WatchVideoForFuel ()
 	{
 		isFuelVideo = true;
+		ConsoliAds.Instance.ShowRewardedVideo (VideoWatched);
 	}
 
 	public void WatchVideoForTime ()
 	{
 		isTimeVideo = true;
+		ConsoliAds.Instance.ShowRewardedVideo (VideoWatched);
+	}
+
+	// The ad service reports a rewarded video watched: the reward whose video was asked for.
+	void VideoWatched ()
+	{
+		if (isFuelVideo)
+			FuelVideoReward ();
+		if (isTimeVideo)
+			TimeVideoReward ();
 	}
 
 	public void FuelVideoReward ()
 	{
-		isFuelVideo = true;
+		isFuelVideo = false;
 		levelFailDialog.SetActive (false);
 		showFuelBar (15f);
 		initFuelBar ();
@@ -396,7 +443,7 @@ public class GPUIController : MonoBehaviour
 	}
 	public void TimeVideoReward ()
 	{
-		isTimeVideo = true;
+		isTimeVideo = false;
 		levelFailDialog.SetActive (false);
 		showTimerBar (15f);
 		initTimer ();

@@ -45,6 +45,7 @@ public class GameManagerController : MonoBehaviour
 	public void init ()
 	{
 		LevelDelegates.Instance.SetTheLevel ();
+		VehicleDelegates.Instance.SetTheVehicle (currentVehicle);
 
 	}
 

@@ -23,6 +23,8 @@ public class LevelController : MonoBehaviour
 		LevelDelegates.Instance.SetTheLevel += InitLevel;
 		VehicleDelegates.Instance.ChaseVehicleReachedFirstPoint += ChaseVehicleReachedFirstPoint;
 		VehicleDelegates.Instance.VehicleReachedArena += VehicleReachedArena;
+		VehicleDelegates.Instance.CarHit += CarHit;
+		VehicleDelegates.Instance.CarDead += CarDead;
 
 	}
 
@@ -63,11 +65,49 @@ public class LevelController : MonoBehaviour
 		GameDelegates.Instance.WayPointsChanged ();
 	}
 
+	// A hit's damage, on the same scale as EnemyCarCollisionManager, over 100.
+	public void CarHit (int typeOfCollider)
+	{
+		switch (typeOfCollider) {
+			case 2:
+			case 3:
+				GameDelegates.Instance.InitDamageBar (0.1f);
+				break;
+			case 4:
+				GameDelegates.Instance.InitDamageBar (0.15f);
+				break;
+			default:
+				GameDelegates.Instance.InitDamageBar (0.05f);
+				break;
+		}
+	}
+
+	// A wrecked car is busted.
+	public void CarDead ()
+	{
+		GameDelegates.Instance.ShowBustedScreen ();
+	}
+
 	public void Through ()
 	{
 	}
 
 	public void TimeOver (string timeType)
 	{
+		GameDelegates.Instance.StopTimerAnim ();
+		switch (timeType) {
+			case "criminal":
+				GameDelegates.Instance.ShowCriminalEscapedScreen ();
+				break;
+			case "lost":
+				GameDelegates.Instance.ShowCriminalLostScreen ();
+				break;
+			case "time":
+				GameDelegates.Instance.ShowTimeOverScreen ();
+				break;
+			case "fuel":
+				GameDelegates.Instance.ShowFuelEndedScreen ();
+				break;
+		}
 	}
 }
