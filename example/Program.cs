@@ -1,10 +1,10 @@
 using System;
-using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
+using Object = UnityEngine.Object;
 
 /// <summary>
 /// The start: does Unity's part for the GamePlay scene. Reads one command a line and prints,
@@ -17,13 +17,14 @@ public static class Program
 
 	public static void Main ()
 	{
+		CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
 		Build ();
 		string line;
 		while ((line = Console.ReadLine ()) != null) {
 			string[] words = line.Split (' ', StringSplitOptions.RemoveEmptyEntries);
-			if (words.Length == 0)
-				continue;
 			try {
+				if (words.Length == 0)
+					continue;
 				if (!Do (words)) {
 					Console.WriteLine ("unknown command: " + line);
 					continue;
@@ -40,8 +41,8 @@ public static class Program
 		}
 	}
 
-	// Builds the scene, and again at each load of GamePlay, with the events that only other
-	// scripts of the game would handle printed.
+	// Builds the scene, and again at each load of GamePlay, printing the events that only other
+	// scripts of the game would handle.
 	static void Build ()
 	{
 		SceneBuilder.Build ();
@@ -59,13 +60,11 @@ public static class Program
 	{
 		switch (words [0]) {
 		case "wait":
-			Host.Run (float.Parse (words [1], CultureInfo.InvariantCulture));
+			Host.Run (float.Parse (words [1]));
 			return true;
 		case "click":
-			MethodInfo click = typeof (GPUIController).GetMethod (words [1]);
-			if (click == null)
-				throw new ArgumentException ("no button " + words [1]);
-			click.Invoke (UnityEngine.Object.FindObjectOfType<GPUIController> (), null);
+			MethodInfo click = typeof (GPUIController).GetMethod (words [1]) ?? throw new ArgumentException ("no button " + words [1]);
+			click.Invoke (Object.FindObjectOfType<GPUIController> (), null);
 			break;
 		case "enter":
 			Host.Enter (Find (words [1]), words [2]);
@@ -78,10 +77,10 @@ public static class Program
 			Find ("dot").GetComponent<Renderer> ().isVisible = bool.Parse (words [1]);
 			break;
 		case "touch":
-			UnityEngine.Object.FindObjectOfType<MapCameraController> ().MapTouchStart (bool.Parse (words [1]));
+			Object.FindObjectOfType<MapCameraController> ().MapTouchStart (bool.Parse (words [1]));
 			break;
 		case "move":
-			PlayerCar ().transform.position = new Vector3 (float.Parse (words [1], CultureInfo.InvariantCulture), 0f, float.Parse (words [2], CultureInfo.InvariantCulture));
+			Find ("car" + PlayerPrefs.GetInt ("CurrentTaxi", 1)).transform.position = new Vector3 (float.Parse (words [1]), 0f, float.Parse (words [2]));
 			break;
 		case "raise":
 			Raise (words [1], words.Length > 2 ? words [2] : null);
@@ -93,65 +92,44 @@ public static class Program
 		return true;
 	}
 
-	static GameObject Find (string name)
-	{
-		return GameObject.Find (name) ?? throw new ArgumentException ("no object " + name);
-	}
+	static GameObject Find (string name) => GameObject.Find (name) ?? throw new ArgumentException ("no object " + name);
 
-	static GameObject PlayerCar ()
-	{
-		Transform vehicles = Find ("Vehicles").transform;
-		return Enumerable.Range (0, vehicles.childCount).Select (i => vehicles.GetChild (i).gameObject).First (car => car.activeSelf);
-	}
-
-	// Raises a hub event as another script of the game would, with its value converted to the
+	// Raises a hub event as another script of the game would, the value converted to the
 	// handler's parameter type.
 	static void Raise (string name, string value)
 	{
 		foreach (MonoBehaviour hub in new MonoBehaviour[] { GameDelegates.Instance, LevelDelegates.Instance, VehicleDelegates.Instance, SoundDelegate.Instance }) {
 			FieldInfo field = hub.GetType ().GetField (name);
-			if (field == null)
-				continue;
-			ParameterInfo[] parameters = field.FieldType.GetMethod ("Invoke").GetParameters ();
-			object[] arguments = parameters.Select (p => Convert.ChangeType (value, p.ParameterType, CultureInfo.InvariantCulture)).ToArray ();
-			((Delegate)field.GetValue (hub)).DynamicInvoke (arguments);
-			return;
+			if (field != null) {
+				ParameterInfo[] parameters = field.FieldType.GetMethod ("Invoke").GetParameters ();
+				((Delegate)field.GetValue (hub)).DynamicInvoke (parameters.Select (p => Convert.ChangeType (value, p.ParameterType)).ToArray ());
+				return;
+			}
 		}
 		throw new ArgumentException ("no event " + name);
 	}
 
 	static string Screen ()
 	{
-		GPUIController ui = UnityEngine.Object.FindObjectOfType<GPUIController> ();
-		List<string> shown = new List<string> ();
-		foreach (FieldInfo field in typeof (GPUIController).GetFields ())
-			if (field.GetValue (ui) is GameObject panel && panel.activeSelf)
-				shown.Add (field.Name + Shows (panel));
-		shown.Add ("cars:" + string.Concat (ui.cars.Where (c => c.activeSelf).Select (c => c.transform.GetChild (1).gameObject.activeSelf ? " destroyed" : " alive")));
-		SoundController sound = UnityEngine.Object.FindObjectOfType<SoundController> ();
-		shown.Add ("sounds:" + string.Concat (typeof (SoundController).GetFields ().Where (f => ((AudioSource)f.GetValue (sound)).isPlaying).Select (f => " " + f.Name)));
-		GameObject map = Find ("MapCamera");
-		shown.Add (string.Format (CultureInfo.InvariantCulture, "map ({0}, {1}) size {2}", map.transform.position.x, map.transform.position.z, map.GetComponent<Camera> ().orthographicSize));
-		shown.Add ("enemy" + Shows (Find ("enemy")));
-		shown.Add ("parking" + Shows (Find ("parking")));
-		shown.Add ("marker " + (Find ("character").transform.GetChild (0).gameObject.activeSelf ? "shown" : "hidden"));
-		shown.Add ("destination " + (destinationVisible ? "visible" : "hidden"));
-		shown.Add ("wheels " + Find ("traffic").transform.GetChild (0).localRotation.eulerAngles.x);
-		shown.Add ("camera mode " + UnityEngine.Object.FindObjectOfType<RCC_Camera> ().cameraMode);
-		shown.Add ("timeScale " + Time.timeScale.ToString (CultureInfo.InvariantCulture));
-		shown.Add ("prefs" + string.Concat (prefs.Where (PlayerPrefs.HasKey).Select (key => " " + key + "=" + PlayerPrefs.GetInt (key))));
-		shown.Add ("scene " + (Host.sceneAsked ?? "GamePlay"));
-		return string.Join (" | ", shown);
+		GPUIController ui = Object.FindObjectOfType<GPUIController> ();
+		SoundController sound = Object.FindObjectOfType<SoundController> ();
+		Transform map = Find ("MapCamera").transform;
+		return string.Concat (typeof (GPUIController).GetFields ().Where (f => f.GetValue (ui) is GameObject panel && panel.activeSelf).Select (f => f.Name + Shows ((GameObject)f.GetValue (ui)) + " | "))
+			+ "cars:" + string.Concat (ui.cars.Where (c => c.activeSelf).Select (c => c.transform.GetChild (1).gameObject.activeSelf ? " destroyed" : " alive"))
+			+ " | sounds:" + string.Concat (typeof (SoundController).GetFields ().Where (f => ((AudioSource)f.GetValue (sound)).isPlaying).Select (f => " " + f.Name))
+			+ $" | map ({map.position.x}, {map.position.z}) size {map.GetComponent<Camera> ().orthographicSize} | enemy{Shows (Find ("enemy"))} | parking{Shows (Find ("parking"))}"
+			+ " | marker " + (Find ("character").transform.GetChild (0).gameObject.activeSelf ? "shown" : "hidden")
+			+ " | destination " + (destinationVisible ? "visible" : "hidden")
+			+ $" | wheels {Find ("traffic").transform.GetChild (0).localRotation.eulerAngles.x} | camera mode {Object.FindObjectOfType<RCC_Camera> ().cameraMode}"
+			+ $" | timeScale {Time.timeScale} | prefs" + string.Concat (prefs.Where (PlayerPrefs.HasKey).Select (key => $" {key}={PlayerPrefs.GetInt (key)}"))
+			+ " | scene " + (Host.sceneAsked ?? "GamePlay");
 	}
 
 	// The fills and texts of an object and its active children.
 	static string Shows (GameObject shown)
 	{
-		string text = "";
-		if (shown.GetComponent<Image> () is Image image)
-			text += " " + image.fillAmount.ToString ("0.00", CultureInfo.InvariantCulture);
-		if (shown.GetComponent<Text> () is Text label)
-			text += " \"" + label.text + "\"";
+		string text = (shown.GetComponent<Image> () is Image image ? " " + image.fillAmount.ToString ("0.00") : "")
+			+ (shown.GetComponent<Text> () is Text label ? " \"" + label.text + "\"" : "");
 		for (int i = 0; i < shown.transform.childCount; i++)
 			if (shown.transform.GetChild (i).gameObject.activeSelf)
 				text += Shows (shown.transform.GetChild (i).gameObject);

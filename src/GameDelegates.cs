@@ -1,10 +1,7 @@
 using System;
 using UnityEngine;
 
-/// <summary>
-/// The game's UI and flow events. Each starts with an empty handler, so raising one that nothing
-/// handles does nothing.
-/// </summary>
+// Each event starts with an empty handler, so raising one that nothing handles does nothing.
 public class GameDelegates : MonoBehaviour
 {
 	public static GameDelegates Instance;

@@ -4,26 +4,14 @@ using System;
 public class ConsoliAds
 {
 	public static readonly ConsoliAds Instance = new ConsoliAds ();
-
-	/// <summary>The one setting: the store address that rating the game opens.</summary>
+	// The one setting: the store address that rating the game opens.
 	public string rateUsURL = "market://details?id=com.example.carchase";
 
-	public void HideBanner ()
-	{
-		Console.WriteLine ("ad: banner hidden");
-	}
+	public void HideBanner () => Console.WriteLine ("ad: banner hidden");
+	public void LogScreen (string screenName) => Console.WriteLine ("ad log: " + screenName);
+	public string RateUsURL () => rateUsURL;
 
-	public void LogScreen (string screenName)
-	{
-		Console.WriteLine ("ad log: " + screenName);
-	}
-
-	public string RateUsURL ()
-	{
-		return rateUsURL;
-	}
-
-	/// <summary>Shows no video and reports it watched at once.</summary>
+	// Shows no video and reports it watched at once.
 	public void ShowRewardedVideo (Action onWatched)
 	{
 		Console.WriteLine ("ad: rewarded video watched");
@@ -33,8 +21,5 @@ public class ConsoliAds
 
 public static class ConsoliGSSUtills
 {
-	public static void showAd (int sceneIndex)
-	{
-		Console.WriteLine ("ad: interstitial " + sceneIndex);
-	}
+	public static void showAd (int sceneIndex) => Console.WriteLine ("ad: interstitial " + sceneIndex);
 }

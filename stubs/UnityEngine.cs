@@ -17,10 +17,7 @@ namespace UnityEngine
 			Host.objects.Remove (obj);
 		}
 
-		public static T FindObjectOfType<T> ()
-		{
-			return Host.objects.SelectMany (o => o.components).OfType<T> ().FirstOrDefault ();
-		}
+		public static T FindObjectOfType<T> () => Host.objects.SelectMany (o => o.components).OfType<T> ().FirstOrDefault ();
 	}
 
 	public class GameObject : Object
@@ -38,17 +35,11 @@ namespace UnityEngine
 			Host.objects.Add (this);
 		}
 
-		public static GameObject Find (string name)
-		{
-			return Host.objects.FirstOrDefault (o => o.name == name);
-		}
+		public static GameObject Find (string name) => Host.objects.FirstOrDefault (o => o.name == name);
+		public void SetActive (bool value) => activeSelf = value;
+		public T GetComponent<T> () => components.OfType<T> ().FirstOrDefault ();
 
-		public void SetActive (bool value)
-		{
-			activeSelf = value;
-		}
-
-		/// <summary>Calls the component's Awake at once, as Unity does for an active object.</summary>
+		// Awake runs at once, as Unity runs it for an active object.
 		public T AddComponent<T> () where T : Component, new ()
 		{
 			T component = new T { gameObject = this };
@@ -59,12 +50,6 @@ namespace UnityEngine
 			return component;
 		}
 
-		public T GetComponent<T> ()
-		{
-			return components.OfType<T> ().FirstOrDefault ();
-		}
-
-		/// <summary>Calls the named method, public or not, on every component that has it.</summary>
 		public void SendMessage (string methodName, object value = null)
 		{
 			foreach (Component component in components.ToArray ())
@@ -75,13 +60,9 @@ namespace UnityEngine
 	public class Component : Object
 	{
 		public GameObject gameObject { get; internal set; }
-		public Transform transform { get { return gameObject.transform; } }
-		public string tag { get { return gameObject.tag; } }
-
-		public T GetComponent<T> ()
-		{
-			return gameObject.GetComponent<T> ();
-		}
+		public Transform transform => gameObject.transform;
+		public string tag => gameObject.tag;
+		public T GetComponent<T> () => gameObject.GetComponent<T> ();
 	}
 
 	public class Transform : Component
@@ -90,71 +71,41 @@ namespace UnityEngine
 		public Quaternion localRotation;
 		readonly List<Transform> children = new List<Transform> ();
 
-		public int childCount { get { return children.Count; } }
-
-		public Transform GetChild (int index)
-		{
-			return children [index];
-		}
-
-		public void SetParent (Transform parent)
-		{
-			parent.children.Add (this);
-		}
+		public int childCount => children.Count;
+		public Transform GetChild (int index) => children [index];
+		public void SetParent (Transform parent) => parent.children.Add (this);
 	}
 
-	public class Behaviour : Component
-	{
-	}
+	public class Behaviour : Component { }
+	public class Collider : Component { }
 
 	public class MonoBehaviour : Behaviour
 	{
 		internal bool started;
 
-		public void Invoke (string methodName, float time)
-		{
-			Host.Step (new Host.Routine { owner = this, name = methodName, steps = Delayed (methodName, time) });
-		}
+		public void Invoke (string methodName, float time) => Host.Step (new Host.Routine { owner = this, name = methodName, steps = Delayed (methodName, time) });
+		public void CancelInvoke (string methodName) => Host.routines.RemoveAll (r => r.owner == this && r.name == methodName);
+		public void StartCoroutine (string methodName) => StartCoroutine ((IEnumerator)GetType ().GetMethod (methodName, Host.AnyMember).Invoke (this, null));
+		// Runs the routine up to its first yield now, the rest in the frames when it is due.
+		public void StartCoroutine (IEnumerator routine) => Host.Step (new Host.Routine { owner = this, steps = routine });
 
 		IEnumerator Delayed (string methodName, float time)
 		{
 			yield return new WaitForSeconds (time);
 			Host.Call (this, methodName);
 		}
-
-		public void CancelInvoke (string methodName)
-		{
-			Host.routines.RemoveAll (r => r.owner == this && r.name == methodName);
-		}
-
-		public void StartCoroutine (string methodName)
-		{
-			StartCoroutine ((IEnumerator)GetType ().GetMethod (methodName, Host.AnyMember).Invoke (this, null));
-		}
-
-		/// <summary>Runs the routine up to its first yield now, the rest in the frames when it is due.</summary>
-		public void StartCoroutine (IEnumerator routine)
-		{
-			Host.Step (new Host.Routine { owner = this, steps = routine });
-		}
-	}
-
-	public class Collider : Component
-	{
 	}
 
 	public class Renderer : Component
 	{
 		bool visible;
 
-		/// <summary>Set by the host as a camera would see it; a change sends OnBecameVisible or OnBecameInvisible.</summary>
+		// Set by the host as a camera would see it; a change sends OnBecameVisible or OnBecameInvisible.
 		public bool isVisible {
-			get { return visible; }
+			get => visible;
 			set {
-				if (value == visible)
-					return;
-				visible = value;
-				gameObject.SendMessage (value ? "OnBecameVisible" : "OnBecameInvisible");
+				if (value != visible)
+					gameObject.SendMessage ((visible = value) ? "OnBecameVisible" : "OnBecameInvisible");
 			}
 		}
 	}
@@ -174,118 +125,63 @@ namespace UnityEngine
 	{
 		public AudioClip clip;
 		public bool isPlaying { get; private set; }
-
-		public void Play ()
-		{
-			isPlaying = true;
-		}
-
-		public void Stop ()
-		{
-			isPlaying = false;
-		}
+		public void Play () => isPlaying = true;
+		public void Stop () => isPlaying = false;
 	}
 
 	public struct Vector3
 	{
 		public float x, y, z;
-
-		public Vector3 (float x, float y, float z)
-		{
-			this.x = x;
-			this.y = y;
-			this.z = z;
-		}
+		public Vector3 (float x, float y, float z) => (this.x, this.y, this.z) = (x, y, z);
 	}
 
 	public struct Quaternion
 	{
 		public Vector3 eulerAngles;
-
-		public static Quaternion Euler (float x, float y, float z)
-		{
-			return new Quaternion { eulerAngles = new Vector3 (x, y, z) };
-		}
+		public static Quaternion Euler (float x, float y, float z) => new Quaternion { eulerAngles = new Vector3 (x, y, z) };
 	}
 
 	public struct Rect
 	{
 		public float x, y, width, height;
-
-		public Rect (float x, float y, float width, float height)
-		{
-			this.x = x;
-			this.y = y;
-			this.width = width;
-			this.height = height;
-		}
+		public Rect (float x, float y, float width, float height) => (this.x, this.y, this.width, this.height) = (x, y, width, height);
 	}
 
 	public class WaitForSeconds
 	{
 		public float seconds;
-
-		public WaitForSeconds (float seconds)
-		{
-			this.seconds = seconds;
-		}
+		public WaitForSeconds (float seconds) => this.seconds = seconds;
 	}
 
 	public static class Time
 	{
-		public static float timeScale = 1f;
-		public static float fixedDeltaTime = 0.02f;
-		public static float deltaTime;
+		public static float timeScale = 1f, fixedDeltaTime = 0.02f, deltaTime;
 	}
 
 	public static class PlayerPrefs
 	{
 		static readonly Dictionary<string, int> ints = new Dictionary<string, int> ();
 
-		public static int GetInt (string key, int defaultValue = 0)
-		{
-			return ints.TryGetValue (key, out int value) ? value : defaultValue;
-		}
-
-		public static bool HasKey (string key)
-		{
-			return ints.ContainsKey (key);
-		}
-
-		public static void SetInt (string key, int value)
-		{
-			ints [key] = value;
-		}
-
-		public static void DeleteAll ()
-		{
-			ints.Clear ();
-		}
+		public static int GetInt (string key, int defaultValue = 0) => ints.TryGetValue (key, out int value) ? value : defaultValue;
+		public static bool HasKey (string key) => ints.ContainsKey (key);
+		public static void SetInt (string key, int value) => ints [key] = value;
+		public static void DeleteAll () => ints.Clear ();
 	}
 
 	public static class Application
 	{
 		public static string openedURL;
 
-		public static void OpenURL (string url)
-		{
-			openedURL = url;
-			Console.WriteLine ("open " + url);
-		}
+		public static void OpenURL (string url) => Console.WriteLine ("open " + (openedURL = url));
 	}
 
 	public static class Debug
 	{
-		public static void Log (object message)
-		{
-			Console.WriteLine (message);
-		}
+		public static void Log (object message) => Console.WriteLine (message);
 	}
 
-	/// <summary>
-	/// The stand-in's own player loop: the objects of the loaded scene, and the frames that Unity
-	/// would run over them. Game time is scaled time, as WaitForSeconds and Invoke count it.
-	/// </summary>
+	// The stand-in's own player loop: the loaded scene's objects and the frames that Unity would
+	// run over them, in scaled game time, as WaitForSeconds and Invoke count it.
 	public static class Host
 	{
 		internal class Routine
@@ -301,13 +197,12 @@ namespace UnityEngine
 		internal static List<GameObject> objects = new List<GameObject> ();
 		internal static List<MonoBehaviour> behaviours = new List<MonoBehaviour> ();
 		internal static List<Routine> routines = new List<Routine> ();
-		static List<KeyValuePair<GameObject, Collider>> contacts = new List<KeyValuePair<GameObject, Collider>> ();
+		static List<(GameObject trigger, Collider other)> contacts = new List<(GameObject, Collider)> ();
 		static float time;
-		static string loading;
-
-		/// <summary>The scene that SceneManager.LoadScene asked for last.</summary>
+		internal static string loading;
+		// The scene that SceneManager.LoadScene asked for last.
 		public static string sceneAsked;
-		/// <summary>Called with the scene's name once the old scene's objects are cleared.</summary>
+		// Called with the scene's name once the old scene is cleared.
 		public static Action<string> SceneLoaded = delegate { };
 
 		public static void Run (float seconds)
@@ -330,8 +225,8 @@ namespace UnityEngine
 			foreach (Routine routine in routines.Where (r => r.due <= time).ToList ())
 				if (routines.Remove (routine))
 					Step (routine);
-			foreach (KeyValuePair<GameObject, Collider> contact in contacts.ToList ())
-				contact.Key.SendMessage ("OnTriggerStay", contact.Value);
+			foreach ((GameObject trigger, Collider other) in contacts.ToList ())
+				trigger.SendMessage ("OnTriggerStay", other);
 			foreach (MonoBehaviour behaviour in behaviours.Where (b => b.gameObject.activeSelf).ToList ())
 				Call (behaviour, "LateUpdate");
 			if (loading != null) {
@@ -341,7 +236,7 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>Unloads the scene: its objects, what they had pending and their contacts.</summary>
+		// Unloads the scene: its objects, what they had pending and their contacts.
 		public static void Clear ()
 		{
 			loading = null;
@@ -351,44 +246,36 @@ namespace UnityEngine
 			contacts.Clear ();
 		}
 
-		/// <summary>A collider tagged tag enters the trigger and stays inside until Exit.</summary>
+		// A collider tagged tag enters the trigger and stays inside until Exit.
 		public static void Enter (GameObject trigger, string tag)
 		{
 			Collider other = new GameObject ("collider " + tag) { tag = tag }.AddComponent<Collider> ();
-			contacts.Add (new KeyValuePair<GameObject, Collider> (trigger, other));
+			contacts.Add ((trigger, other));
 			trigger.SendMessage ("OnTriggerEnter", other);
 		}
 
-		/// <summary>False when no collider tagged tag is inside the trigger.</summary>
+		// False when no collider tagged tag is inside the trigger.
 		public static bool Exit (GameObject trigger, string tag)
 		{
-			KeyValuePair<GameObject, Collider> contact = contacts.FirstOrDefault (c => c.Key == trigger && c.Value.tag == tag);
+			(GameObject, Collider other) contact = contacts.FirstOrDefault (c => c.trigger == trigger && c.other.tag == tag);
 			if (!contacts.Remove (contact))
 				return false;
-			trigger.SendMessage ("OnTriggerExit", contact.Value);
+			trigger.SendMessage ("OnTriggerExit", contact.other);
 			return true;
-		}
-
-		internal static void Load (string scene)
-		{
-			sceneAsked = scene;
-			loading = scene;
 		}
 
 		internal static void Step (Routine routine)
 		{
 			if (!routine.steps.MoveNext ())
 				return;
-			WaitForSeconds wait = routine.steps.Current as WaitForSeconds;
-			routine.due = time + (wait == null ? 0f : wait.seconds);
+			routine.due = time + ((routine.steps.Current as WaitForSeconds)?.seconds ?? 0f);
 			routines.Add (routine);
 		}
 
 		internal static void Call (object target, string methodName, object value = null)
 		{
 			MethodInfo method = target.GetType ().GetMethod (methodName, AnyMember);
-			if (method != null)
-				method.Invoke (target, BindingFlags.DoNotWrapExceptions, null, method.GetParameters ().Length == 0 ? null : new[] { value }, null);
+			method?.Invoke (target, BindingFlags.DoNotWrapExceptions, null, method.GetParameters ().Length == 0 ? null : new[] { value }, null);
 		}
 	}
 }
@@ -397,11 +284,8 @@ namespace UnityEngine.SceneManagement
 {
 	public static class SceneManager
 	{
-		/// <summary>The scene's objects are cleared at the end of this frame, as Unity unloads a scene.</summary>
-		public static void LoadScene (string sceneName)
-		{
-			Host.Load (sceneName);
-		}
+		// The scene is cleared at the end of this frame, as Unity unloads it.
+		public static void LoadScene (string sceneName) => Host.sceneAsked = Host.loading = sceneName;
 	}
 }
 
@@ -416,10 +300,7 @@ namespace UnityEngine.UI
 	{
 		float fill = 1f;
 
-		/// <summary>Kept within 0..1, as Unity keeps it.</summary>
-		public float fillAmount {
-			get { return fill; }
-			set { fill = Math.Clamp (value, 0f, 1f); }
-		}
+		// Kept within 0..1, as Unity keeps it.
+		public float fillAmount { get => fill; set => fill = Math.Clamp (value, 0f, 1f); }
 	}
 }
