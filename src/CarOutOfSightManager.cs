@@ -7,8 +7,10 @@ public class CarOutOfSightManager : MonoBehaviour
 {
     public void OnTriggerEnter(Collider collider)
     {
-        // Any collider entering cancels the timer, not only the tagged car.
-        CancelInvoke("CheckDelay");
+        if (collider.gameObject.transform.tag.Equals("OtherCar_Col"))
+        {
+            CancelInvoke("CheckDelay");
+        }
     }
 
     public void OnTriggerExit(Collider collider)

@@ -169,8 +169,9 @@ public class GPUIController : MonoBehaviour
 		SoundDelegate.Instance.GamePlayCriminalChaseSound (false);
 		SoundDelegate.Instance.GamePlayPoliceChaseSound (false);
 		SoundDelegate.Instance.LevelSuccessSound (true);
-		// Completing level 5 sets LevelUnlocked to 6, even if it was higher. The cap here is 20.
-		PlayerPrefs.SetInt ("LevelUnlocked", PlayerPrefs.GetInt ("CurrentLevel", 1) + 1);
+		// Completing level 5 raises LevelUnlocked to 6, never lowers it. The cap here is 20.
+		if (PlayerPrefs.GetInt ("CurrentLevel", 1) + 1 > PlayerPrefs.GetInt ("LevelUnlocked", 1))
+			PlayerPrefs.SetInt ("LevelUnlocked", PlayerPrefs.GetInt ("CurrentLevel", 1) + 1);
 		if (PlayerPrefs.GetInt ("LevelUnlocked", 1) > 20)
 			PlayerPrefs.SetInt ("LevelUnlocked", 20);
 		levelCompleteDialog.SetActive (true);

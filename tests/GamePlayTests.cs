@@ -125,6 +125,9 @@ public class GamePlayTests
 		PlayerPrefs.SetInt ("CurrentLevel", 12);
 		ui.NextLevel ();
 		Assert.Equal (12, PlayerPrefs.GetInt ("CurrentLevel"));
+		PlayerPrefs.SetInt ("CurrentLevel", 1);
+		GameDelegates.Instance.ShowLevelSuccessDialog ();
+		Assert.Equal (20, PlayerPrefs.GetInt ("LevelUnlocked"));
 	}
 
 	[Fact]
@@ -327,18 +330,18 @@ public class GamePlayTests
 	}
 
 	[Fact]
-	public void TheOtherCarOutOfSightForThreeSecondsIsLostUnlessSomethingEnters ()
+	public void TheOtherCarOutOfSightForThreeSecondsIsLostUnlessItComesBack ()
 	{
 		Started ();
 		GameObject sight = Find ("sight");
 		Host.Enter (sight, "OtherCar_Col");
 		Host.Exit (sight, "OtherCar_Col");
 		Host.Run (2f);
-		Host.Enter (sight, "Traffic");
+		Host.Enter (sight, "OtherCar_Col");
 		Host.Run (2f);
 		Assert.False (ui.criminalLostScreen.activeSelf);
-		Host.Enter (sight, "OtherCar_Col");
 		Host.Exit (sight, "OtherCar_Col");
+		Host.Enter (sight, "Traffic");
 		Host.Run (3.1f);
 		Assert.True (ui.criminalLostScreen.activeSelf);
 	}
