@@ -15,7 +15,7 @@ public class MapCameraController : MonoBehaviour
 
     void Start()
     {
-        VehicleDelegates.Instance.VehicleHasSet += GameDelegates_Instance_VehicleSet;
+        VehicleDelegates.Instance.VehicleHasSet += VehicleSet;
     }
 
     /// <summary>
@@ -77,9 +77,9 @@ public class MapCameraController : MonoBehaviour
         camera.rect = new Rect(rectX, rectY, rectWidth, rectHeight);
     }
 
-    private void GameDelegates_Instance_VehicleSet(GameObject gameObject)
+    private void VehicleSet(GameObject vehicleGO)
     {
-        target = gameObject.transform;
+        target = vehicleGO.transform;
         hasTargetSet = true;
     }
 }
