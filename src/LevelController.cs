@@ -39,8 +39,7 @@ public class LevelController : MonoBehaviour
 		currentLevelModel = currentLevelGO.GetComponent<LevelModel> ();
 		// One extra icon besides the arena and midway cars. For example, 2 arena and 1 midway
 		// models give 4 icons.
-		int num = 1 + currentLevelModel.arenaCarModels.Length + currentLevelModel.midwayCarModels.Length;
-		GameDelegates.Instance.ShowCarsIcon (num);
+		GameDelegates.Instance.ShowCarsIcon (1 + currentLevelModel.arenaCarModels.Length + currentLevelModel.midwayCarModels.Length);
 		// Child 4 is shown only when chaseCarModel is nonzero. It is swapped for child 5 once the
 		// first point or the arena is reached.
 		if(currentLevelModel.chaseCarModel != 0){
